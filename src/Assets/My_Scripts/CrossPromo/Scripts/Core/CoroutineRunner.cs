@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace CloudAssets
+{
+    public class CoroutineRunner : MonoBehaviour
+    {
+        void Start()
+        {
+            DontDestroyOnLoad(transform);
+        }
+    }
+}
