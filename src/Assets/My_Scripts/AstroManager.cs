@@ -49,6 +49,7 @@ namespace Solvaren.Framework
             counter = 0;
 
             lastLaunch = PlayerPrefs.GetInt("TimesLaunched");
+            PlayerPrefs.SetInt("TimesLaunched", lastLaunch + 1);
             Application.targetFrameRate = 60;
             LoadingCanvas.SetActive(true);
 
@@ -62,6 +63,9 @@ namespace Solvaren.Framework
                 BuyNoAdsButton.SetActive(false);
                 ads.HideBanner();
             }
+
+            RemoteSettingsLoad();
+            Crosspromo.GetComponent<Crosspromo>().RemoteSettingsLoad();
         }
 
         private IEnumerator Timer()

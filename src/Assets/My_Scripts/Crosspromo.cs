@@ -43,6 +43,12 @@ namespace Solvaren.Framework
             adinter_URL = FirebaseRemoteConfig.GetValue("inter_url").StringValue;
             m_assetDispatcher = new AssetDispatcher(adinter_URL, null, i_filterTags);
             m_fsVisualizerInter = new FullscreenVisualizer(interAD.transform.GetChild(1));
+            adbutton_URL = FirebaseRemoteConfig.GetValue("button_url").StringValue;
+            m_assetDispatcherButton = new AssetDispatcher(adbutton_URL, null, b_filterTags);
+            m_fsVisualizerButton = new FullscreenVisualizer(ButtonAD.transform);
+            admenu_URL = FirebaseRemoteConfig.GetValue("menu_url").StringValue;
+            m_assetDispatcherMenu = new AssetDispatcher(admenu_URL, null, me_filterTags);
+            m_fsVisualizerMenu = new FullscreenVisualizer(MenuAD.transform);
         }
 
         
@@ -121,12 +127,12 @@ namespace Solvaren.Framework
 
         private IEnumerator LoadButton()
         {
-            while (true == !m_assetDispatcher.IsTextureAvailable())
+            while (true == !m_assetDispatcherButton.IsTextureAvailable())
             {
                 yield return new WaitForSeconds(.5f);
             }
 
-            if (m_assetDispatcher.IsTextureAvailable() == true)
+            if (m_assetDispatcherButton.IsTextureAvailable() == true)
             {
                 ad = m_assetDispatcherButton.GetTextureData();
                 if (ad != null)
