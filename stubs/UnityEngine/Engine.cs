@@ -197,7 +197,7 @@ namespace UnityEngine
     // The player loop that the host and the tests drive: scene loads, Start, Update, coroutines, then end of frame.
     public static class Engine
     {
-        public const double FrameTime = 1.0 / 60;
+        const double FrameTime = 1.0 / 60;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly HashSet<GameObject> kept = new HashSet<GameObject>();
