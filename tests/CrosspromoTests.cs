@@ -117,5 +117,13 @@ public class CrosspromoTests
         promo.CloseMenuAd();
         Assert.False(promo.MenuAD.activeSelf);
         Assert.False(promo.MenuAD.GetComponent<VideoPlayer>().isPlaying);
+
+        string feed = Path.Combine(Directory.CreateTempSubdirectory().FullName, "feed.json");
+        File.WriteAllText(feed, "{\"AssetData\":[" + Entry(Asset("inter2.png"), "\"menu\"") + "]}");
+        Scene.Start(("menu_url", new Uri(feed).AbsoluteUri));
+        promo = Scene.Get<Crosspromo>("Crosspromo");
+        promo.MenuAd();
+        Engine.Run(1.1);
+        Assert.Equal((Asset("inter2.png"), "restart"), (promo.InstallBTMenu.GetComponentInChildren<Text>().text, promo.MenuAD.GetComponent<DOTweenAnimation>().played));
     }
 }

@@ -37,6 +37,9 @@ public class ShopTests
         Assert.Equal("$1.99", ShopManager.packPrice);
         Assert.Equal(Scene.Shops.shop, Enumerable.Range(0, 4).Select(i => Scene.Shop(i).shop));
         Assert.Equal(new[] { 0, 1, 2, 3 }, Enumerable.Range(0, 4).Select(i => Scene.Shop(i).currentShop));
+        SceneManager.LoadScene("game");
+        Engine.Frame();
+        Assert.False(Scene.Astro.MoreApps.activeSelf || Scene.Astro.BuyNoAdsButton.activeSelf);
     }
 
     [Fact]
@@ -119,9 +122,12 @@ public class ShopTests
     public void EscapeClosesTheShopWithSoundInterstitialAndNightLight()
     {
         StartShops();
-        Scene.Shops.EnableShop(0);
         GameObject light = GameObject.Find("NightLight").transform.GetChild(1).gameObject;
         light.SetActive(false);
+        Input.Press(KeyCode.Escape);
+        Engine.Frame();
+        Assert.Equal((false, 0), (light.activeSelf, Scene.Ads.interstitialsShown));
+        Scene.Shops.EnableShop(0);
         Input.Press(KeyCode.Escape);
         Engine.Frame();
         Assert.False(Scene.Shop(0).GetComponent<Canvas>().enabled);
@@ -181,6 +187,7 @@ public class ShopTests
         Scene.Astro.CallInterstitial();
         Assert.Equal(0, Scene.Ads.interstitialsShown);
         Engine.Run(4.5);
+        Assert.False(Scene.Astro.LoadingCanvas.activeSelf);
         Assert.Equal(16, Scene.Shop(0).contentPanel.childCount);
     }
 

@@ -53,7 +53,7 @@ namespace Solvaren.Framework
             Application.targetFrameRate = 60;
             LoadingCanvas.SetActive(true);
 
-            if (VIP == false || NOADS == false)
+            if (VIP == false && NOADS == false)
             {
                 MoreApps.SetActive(true);
             }
@@ -96,7 +96,7 @@ namespace Solvaren.Framework
             opening_interstitial = FirebaseRemoteConfig.GetValue("opening_interstitial").BooleanValue;
 
             //time to show interstitial & others    
-            if (VIP == false || NOADS == false) { StartCoroutine(LoadingControl()); }
+            StartCoroutine(LoadingControl());
 
             //time to show rateus popup
             if ((rate_us_freq != 0))

@@ -95,7 +95,7 @@ namespace Solvaren.Framework
 
         private IEnumerator LoadMenuAd()
         {
-            while (true == !m_assetDispatcherMenu.IsVideoAvailable())
+            while (true == !(m_assetDispatcherMenu.IsVideoAvailable() || m_assetDispatcherMenu.IsTextureAvailable()))
             {
                 yield return new WaitForSeconds(1f);
             }

@@ -193,7 +193,7 @@ public class ShopScrollList : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && GetComponent<Canvas>().enabled)
         {
             CloseShop();
         }
