@@ -20,7 +20,7 @@ public class SimpleObjectPool : MonoBehaviour {
  
         // Otherwise, create a new instance
         else {
-            spawnedGameObject = (GameObject)Instantiate(prefab);
+            spawnedGameObject = Instantiate(prefab);
  
             // Add a `PooledObject` component to the prefab so we know where
             //  to return it later

@@ -32,7 +32,7 @@ public class SendEmail : MonoBehaviour
 		
 		SmtpClient smtpServer = new SmtpClient("mail.feedback.example");
 		smtpServer.Port = 587;
-		smtpServer.Credentials = new System.Net.NetworkCredential(mailFrom, mailFromPassword) as ICredentialsByHost;
+		smtpServer.Credentials = new NetworkCredential(mailFrom, mailFromPassword);
 		smtpServer.EnableSsl = true;
 		smtpServer.SendAsync(mail, subject);
 	}

@@ -105,7 +105,7 @@ public class RateUs : MonoBehaviour
 
 		SmtpClient smtpServer = new SmtpClient("mail.feedback.example");
 		smtpServer.Port = 587;
-		smtpServer.Credentials = new System.Net.NetworkCredential(mailFrom, mailFromPassword) as ICredentialsByHost;
+		smtpServer.Credentials = new NetworkCredential(mailFrom, mailFromPassword);
 		smtpServer.EnableSsl = true;
 		smtpServer.SendAsync(mail, subject);
     }
