@@ -99,7 +99,7 @@ namespace Solvaren.Framework
             StartCoroutine(LoadingControl());
 
             //time to show rateus popup
-            if ((rate_us_freq != 0))
+            if (rate_us_freq != 0)
             {
 
                 if ((PlayerPrefs.GetInt("TimesLaunched") % rate_us_freq == 0) && !PlayerPrefs.HasKey("UserRated") && rateShowed == false)

@@ -57,7 +57,7 @@ namespace Solvaren.Framework
             interAD.SetActive(true);
             moreBT.SetActive(false);
 
-            while (true == !m_assetDispatcher.IsTextureAvailable())
+            while (!m_assetDispatcher.IsTextureAvailable())
             {
                 yield return new WaitForSeconds(1f);
             }
@@ -95,7 +95,7 @@ namespace Solvaren.Framework
 
         private IEnumerator LoadMenuAd()
         {
-            while (true == !(m_assetDispatcherMenu.IsVideoAvailable() || m_assetDispatcherMenu.IsTextureAvailable()))
+            while (!(m_assetDispatcherMenu.IsVideoAvailable() || m_assetDispatcherMenu.IsTextureAvailable()))
             {
                 yield return new WaitForSeconds(1f);
             }
@@ -127,7 +127,7 @@ namespace Solvaren.Framework
 
         private IEnumerator LoadButton()
         {
-            while (true == !m_assetDispatcherButton.IsTextureAvailable())
+            while (!m_assetDispatcherButton.IsTextureAvailable())
             {
                 yield return new WaitForSeconds(.5f);
             }

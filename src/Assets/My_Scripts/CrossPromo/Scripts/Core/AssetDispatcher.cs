@@ -205,7 +205,7 @@ namespace CloudAssets
             }
 
             m_elegibleText.Clear();
-            if ((m_textData) != null)
+            if (m_textData != null)
             {
                 foreach (var td in m_textData)
                 {
