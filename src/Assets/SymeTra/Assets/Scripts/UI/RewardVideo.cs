@@ -52,7 +52,7 @@ public class RewardVideo : MonoBehaviour {
 
 	void OnEnable () 
 	{
-		timer = 200;
+		timer = fullTimer;
 		StartCoroutine(StartSlider());
 		slider.GetComponent<Image>().fillAmount = 1;
 		continueBT.GetComponent<DOTweenAnimation>().DORestart(false);

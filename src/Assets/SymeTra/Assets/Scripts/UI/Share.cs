@@ -10,11 +10,10 @@ public class Share : MonoBehaviour {
 
 		if(filePath == null)
 		{
-			Texture2D ss = shareimg;
 		filePath = System.IO.Path.Combine(Application.temporaryCachePath, "sharedimg.png");
-		File.WriteAllBytes(filePath, ss.EncodeToPNG());
+		File.WriteAllBytes(filePath, shareimg.EncodeToPNG());
 	// To avoid memory leaks
-		Destroy(ss);
+		Destroy(shareimg);
 		}
 		new NativeShare().AddFile(filePath)
 			.SetSubject("Dog Training Clicker").SetText("Try this FREE Dog Training Clicker app: https://share.example/download").Share ();
