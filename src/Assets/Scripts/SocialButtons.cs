@@ -81,12 +81,12 @@ public class SocialButtons : MonoBehaviour
         AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject pm = ca.Call<AndroidJavaObject>("getPackageManager");
  
-        AndroidJavaObject launchIntent = pm.Call<AndroidJavaObject>("getInstalledPackages", 0);//这里的这个参数0非常关键，不能为空。
-        int size = launchIntent.Call<int>("size");
+        AndroidJavaObject installedPackages = pm.Call<AndroidJavaObject>("getInstalledPackages", 0);//这里的这个参数0非常关键，不能为空。
+        int size = installedPackages.Call<int>("size");
         for (int i = 0; i < size; i++)
         {
             
-            string pk = launchIntent.Call<AndroidJavaObject>("get", i).Get<string>("packageName");
+            string pk = installedPackages.Call<AndroidJavaObject>("get", i).Get<string>("packageName");
             if (pk.CompareTo(package) == 0)
             {
                 return true;

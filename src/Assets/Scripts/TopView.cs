@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class TopView : MonoBehaviour
 {
     public GameObject lampSkin;
-    GameObject LampControl;
+    GameObject Lamp;
     public bool mindfullness;
     public Color lerp1;
     public Color lerp2;
@@ -17,13 +17,13 @@ public class TopView : MonoBehaviour
     public void UpdateTopView()
     {
 
-        LampControl = GameObject.Find("Lamp");
+        Lamp = GameObject.Find("Lamp");
 
         //Update Sprite
-        lampSkin.GetComponent<Image>().sprite = LampControl.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite;
+        lampSkin.GetComponent<Image>().sprite = Lamp.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite;
 
-        lerp1 = LampControl.GetComponent<LampControl>().lerp1;
-        lerp2 = LampControl.GetComponent<LampControl>().lerp2;
+        lerp1 = Lamp.GetComponent<LampControl>().lerp1;
+        lerp2 = Lamp.GetComponent<LampControl>().lerp2;
 
         //Change material instance
         GetComponentInChildren<Image>().material = Instantiate(GetComponentInChildren<Image>().material);
